@@ -14,8 +14,8 @@ namespace KNmLiapsBD
     public class KNmLiaps : IKNmLiaps, IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every Set_Appserver without closing the previous channel; only the current
-        /// one is closed or aborted in Dispose.
+        /// Replaced on every Set_Appserver, which aborts the previous channel; the current one is
+        /// closed or aborted in Dispose.
         /// </summary>
         private IKNmLiapsWCF com;
 
@@ -62,6 +62,8 @@ namespace KNmLiapsBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmLiapsWCF>(valueA, valueB).Channel;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -194,6 +195,9 @@ namespace KNmLiapsBD.Tests
             using (Servidor servidor = new Servidor())
             {
                 KNmLiaps knm = Conectar(servidor);
+                knm.Set_Appserver("localhost", servidor.Puerto);
+                Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                    c => c.RemoteEndPoint.Port.ToString() == servidor.Puerto && c.State == TcpState.Established);
                 knm.Dispose();
                 Assert.Throws<COMException>(() => knm.GenerarRMT(new object[] { 1 }));
             }
