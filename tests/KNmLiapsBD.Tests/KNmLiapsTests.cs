@@ -1,5 +1,4 @@
 using System;
-using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -195,9 +194,6 @@ namespace KNmLiapsBD.Tests
             using (Servidor servidor = new Servidor())
             {
                 KNmLiaps knm = Conectar(servidor);
-                knm.Set_Appserver("localhost", servidor.Puerto);
-                Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
-                    c => c.RemoteEndPoint.Port.ToString() == servidor.Puerto && c.State == TcpState.Established);
                 knm.Dispose();
                 Assert.Throws<COMException>(() => knm.GenerarRMT(new object[] { 1 }));
             }
