@@ -465,8 +465,7 @@ namespace KNmLiapsBD
             try
             {
                 Object[] _pDataIN = (Object[])pDataIN;                
-                Int32 __cb = com.GenerarRMT(_pDataIN);
-                return __cb;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (FaultException e)
             {
