@@ -9,13 +9,12 @@ namespace KactusDiscovery
     public class ServiceWrapper<T>
     {
         /// <summary>
-        /// valueA is the host name of the application server and valueB its port; the endpoint is
-        /// named after the contract, as in net.tcp://localhost:8090/IKNmLiapsWCF.
+        /// The endpoint is named after the contract, as in net.tcp://localhost:8090/IKNmLiapsWCF.
         /// </summary>
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String servidor, String puerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress(String.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name)));
+                new EndpointAddress(String.Format("net.tcp://{0}:{1}/{2}", servidor, puerto, typeof(T).Name)));
             Channel = factory.CreateChannel();
         }
 
