@@ -518,8 +518,8 @@ namespace KNmLiapsBD
 
 
         /// <summary>
-        /// The retry branches cast the input again because the first cast may never have run if the
-        /// cast itself was what failed.
+        /// The retry branches cast the input again, as the compiler does not count the cast in the
+        /// try block as done.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {            
